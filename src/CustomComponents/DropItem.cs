@@ -8,7 +8,7 @@ namespace CustomComponents
     /// DropItemConverter.
     /// </summary>
     [TypeConverter(typeof(DropItemConverter))]
-    public class DropItem
+    public partial class DropItem
     {
         private string text;
         private string value;

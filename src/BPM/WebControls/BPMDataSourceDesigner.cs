@@ -4,7 +4,6 @@ using System.Web.UI.Design;
 using BPM.Client;
 using BPM.Client.Data.Common;
 using System.Data;
-using BPM.Data.Common;
 
 namespace BPM.WebControls
 {

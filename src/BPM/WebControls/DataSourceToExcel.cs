@@ -9,6 +9,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using NPOI.HSSF.UserModel;
 using NPOI.HSSF.Util;
+using NPOI.SS.UserModel;
 
 namespace BPM.WebControls
 {
@@ -138,20 +139,20 @@ namespace BPM.WebControls
 			Page.Response.Charset = string.Empty;
 
 			HSSFWorkbook hssfworkbook = new HSSFWorkbook();
-			HSSFCellStyle firstCellStyle = hssfworkbook.CreateCellStyle();
-			firstCellStyle.FillBackgroundColor = HSSFColor.BLUE.index;
-			firstCellStyle.FillPattern = HSSFCellStyle.SOLID_FOREGROUND;
-			firstCellStyle.FillForegroundColor = HSSFColor.BLUE.index;
+			HSSFCellStyle firstCellStyle = (HSSFCellStyle)hssfworkbook.CreateCellStyle();
+			firstCellStyle.FillBackgroundColor = HSSFColor.Blue.Index;
+			firstCellStyle.FillPattern = FillPattern.SolidForeground;
+			firstCellStyle.FillForegroundColor = HSSFColor.Blue.Index;
 
-			HSSFFont firstFont = hssfworkbook.CreateFont();
+			HSSFFont firstFont = (HSSFFont)hssfworkbook.CreateFont();
 			firstCellStyle.SetFont(firstFont);
 
             firstFont.FontName = "Tahoma";
             firstFont.FontHeight = 200;
-            firstFont.Color = HSSFColor.WHITE.index;
+            firstFont.Color = HSSFColor.White.Index;
 
-			HSSFCellStyle secondCellStyle = hssfworkbook.CreateCellStyle();
-			HSSFFont secondFont = hssfworkbook.CreateFont();
+			HSSFCellStyle secondCellStyle = (HSSFCellStyle)hssfworkbook.CreateCellStyle();
+			HSSFFont secondFont = (HSSFFont)hssfworkbook.CreateFont();
 			secondCellStyle.SetFont(secondFont);
 
             secondFont.FontName = "Tahoma";
@@ -159,10 +160,10 @@ namespace BPM.WebControls
 
 			// Style 0 is the workbook default, so giving it the Tahoma font also affects cells
 			// that get no explicit style.
-			HSSFCellStyle allCellStyle = hssfworkbook.GetCellStyleAt(0);
+			HSSFCellStyle allCellStyle = (HSSFCellStyle)hssfworkbook.GetCellStyleAt(0);
 			allCellStyle.SetFont(secondFont);
 
-			HSSFSheet hssfsheet = hssfworkbook.CreateSheet(this.DataSourceID);
+			HSSFSheet hssfsheet = (HSSFSheet)hssfworkbook.CreateSheet(this.DataSourceID);
 			
 			// A throwaway 10x10 bitmap supplies a Graphics object, used only to measure text for
 			// column widths.
@@ -181,10 +182,10 @@ namespace BPM.WebControls
 				{
 					pdc = TypeDescriptor.GetProperties(o);
 
-					HSSFRow frsthssfrow = hssfsheet.CreateRow(0);
+					HSSFRow frsthssfrow = (HSSFRow)hssfsheet.CreateRow(0);
 					for (int i = 0; i < pdc.Count; i++)
 					{
-						HSSFCell firstCell = frsthssfrow.CreateCell(i);
+						HSSFCell firstCell = (HSSFCell)frsthssfrow.CreateCell(i);
 						firstCell.CellStyle = firstCellStyle;
 						firstCell.SetCellValue(pdc[i].Name);
 
@@ -198,7 +199,7 @@ namespace BPM.WebControls
 					}
 				}
 
-				HSSFRow hssfrow = hssfsheet.CreateRow(rowNum);
+				HSSFRow hssfrow = (HSSFRow)hssfsheet.CreateRow(rowNum);
 				rowNum++;
 
 				for (int i = 0; i < pdc.Count; i++)
@@ -221,7 +222,7 @@ namespace BPM.WebControls
 						}
 					}
 
-					HSSFCell cell = hssfrow.CreateCell(i);
+					HSSFCell cell = (HSSFCell)hssfrow.CreateCell(i);
 					cell.CellStyle = secondCellStyle;
 					cell.SetCellValue(value);
 

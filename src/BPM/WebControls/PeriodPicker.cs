@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 
 using BPM.Client;
 using BPM.Client.Data.Common;
-using BPM.Data.Common;
 using BPM.Resources;
 
 namespace BPM.WebControls
@@ -112,12 +111,12 @@ namespace BPM.WebControls
             bool end = false;
             foreach(QueryParameter qp in QueryParameters)
             { 
-                if (!begin && qp.ParameterUIBindType == ParameterUIBindType.BeginDate)
+                if (!begin && qp.ParameterUIBindType == QueryParameterUIBindType.BeginDate)
                 {
                     begin = true;
                     parameters[qp.Name].DefaultValue = Helper.DateToStringL(BeginDate);
                 }
-                if (!end && qp.ParameterUIBindType == ParameterUIBindType.EndDate)
+                if (!end && qp.ParameterUIBindType == QueryParameterUIBindType.EndDate)
                 {
                     end = true;
                     parameters[qp.Name].DefaultValue = Helper.DateToStringL(EndDate);
