@@ -124,10 +124,13 @@ namespace BPM.WebControls
             {
                 StringBuilder builder = new StringBuilder();
                 builder.AppendLine("function ReadLink_OpenPopupWnd(url,tid,x,y,w,h) {");
-                // The tid is appended with "?" as the only separator, so an href that already has
-                // a query string ends up with two question marks. All ReadLinks reuse the one
-                // "ReadFormWnd" window.
-                builder.AppendLine("    newwindow = window.open (url + '?tid=' + tid, 'ReadFormWnd', 'height='+h+', width='+w+', top='+y+', left='+x+', toolbar=no, menubar=no, scrollbars=yes, resizable=yes, location=no, status=yes');");
+                // Chooses "?" or "&" so that tid is appended correctly whether or not the href
+                // already has a query string. All ReadLinks reuse the one "ReadFormWnd" window.
+                builder.AppendLine("    if(url.indexOf('?')==-1)");
+                builder.AppendLine("        url += '?'");
+                builder.AppendLine("    else");
+                builder.AppendLine("        url += '&'");
+                builder.AppendLine("    newwindow = window.open (url + 'tid=' + tid, 'ReadFormWnd', 'height='+h+', width='+w+', top='+y+', left='+x+', toolbar=no, menubar=no, scrollbars=yes, resizable=yes, location=no, status=yes');");
                 builder.AppendLine("    if( newwindow != null)");
                 builder.AppendLine("        newwindow.focus();");
                 builder.AppendLine("    }");
