@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Web.UI;
 using BPM.WebControls;
 using CustomComponents;
 using Xunit;
@@ -21,6 +22,17 @@ namespace BPM.WebControls.Tests
         {
             Assert.Equal("~/sub/Images/a.gif", Helper.AppSiteToGlobalSite(" ~/Images/a.gif "));
             Assert.Equal("/Images/a.gif", Helper.AppSiteToGlobalSite("/Images/a.gif"));
+        }
+
+        [Fact]
+        public void BPMFormInsideAnotherNamingContainerIsFrm()
+        {
+            UserControl container = new UserControl();
+            container.ID = "Part";
+            BPMForm form = new BPMForm();
+            form.ID = "MainForm";
+            container.Controls.Add(form);
+            Assert.Equal("frm", form.UniqueID);
         }
 
         [Fact]
