@@ -22,8 +22,7 @@ namespace CustomComponents
 		}
 
 		/// <summary>
-		/// Null or an empty string yields a new DropItem. Any other string yields the literal text
-		/// "DropItem", not a DropItem object.
+		/// Null or any string, such as the "DropItem" that ConvertTo writes, yields a new DropItem.
 		/// </summary>
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
 		{
@@ -35,7 +34,7 @@ namespace CustomComponents
 				string val = (string)value;
 				if (val.Length == 0)
 					return new DropItem();
-				return "DropItem";
+				return new DropItem();
 			}
 
 			return base.ConvertFrom(context, culture, value);

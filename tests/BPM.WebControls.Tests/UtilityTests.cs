@@ -50,11 +50,11 @@ namespace BPM.WebControls.Tests
         }
 
         [Fact]
-        public void DropItemJoinsBothPiecesAndItsConverterMakesItemsOnlyFromEmptyText()
+        public void DropItemJoinsBothPiecesAndItsConverterMakesItemsFromText()
         {
             TypeConverter converter = TypeDescriptor.GetConverter(typeof(DropItem));
             Assert.IsType<DropItem>(converter.ConvertFrom(""));
-            Assert.Equal("DropItem", converter.ConvertFrom("x"));
+            Assert.IsType<DropItem>(converter.ConvertFrom("DropItem"));
             Assert.Equal("DropItem", converter.ConvertToString(new DropItem()));
             Assert.Throws<ArgumentException>(() => converter.ConvertTo("x", typeof(string)));
             DropItem item = new DropItem("Red", "r", Color.Red);
