@@ -1,5 +1,6 @@
 <%@ Page Language="C#" %>
 <%@ Import Namespace="BPM.Client.Data.Common" %>
+<%@ Register TagPrefix="uc" TagName="Part" Src="~/Part.ascx" %>
 <!DOCTYPE html>
 <script runat="server">
     // Both controls' QueryParameters are not kept in view state: they are set on every request.
@@ -71,6 +72,9 @@
         <bpm:NavigateBar ID="Pager" runat="server" CssClass="Pager" PageSize="10" />
         <asp:Button ID="ExportButton" runat="server" Text="Export to Excel" OnClick="ExportButton_Click" />
         <bpm:DataSourceToExcel ID="Excel" runat="server" DataSourceID="QueryData" />
+
+        <h2>In a user control</h2>
+        <uc:Part ID="Part" runat="server" />
 
         <h2>Forms</h2>
         <bpm:PostLink ID="Post" runat="server" NavigateUrl="~/Form.aspx" ProcessName="Purchase Order">Post</bpm:PostLink>

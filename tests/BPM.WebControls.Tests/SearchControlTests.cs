@@ -15,6 +15,7 @@ namespace BPM.WebControls.Tests
             ParameterCollection parameters = new ParameterCollection();
             parameters.Add("customer", null);
             parameters.Add("title", null);
+            parameters.Add("created", null);
             search.ApplayParameterValue(parameters);
             return parameters;
         }
@@ -77,6 +78,9 @@ namespace BPM.WebControls.Tests
             picker.ApplayParameterValue(parameters);
             Assert.Equal("2026-09-01 00:00:00", parameters["begindate"].DefaultValue);
             Assert.Equal("2026-10-01 00:00:00", parameters["enddate"].DefaultValue);
+            Assert.Equal(2025, picker.Year);
+            // A year that no date has is not taken.
+            ((IPostBackDataHandler)picker).LoadPostData("pp", new NameValueCollection { { "pp", "2" }, { "pp_y", "0" } });
             Assert.Equal(2025, picker.Year);
         }
     }

@@ -74,6 +74,9 @@ namespace BPM.WebControls.Tests
             html = Body(PostBack(html, "Default.aspx", "Period", "3", "Period_df", "2026-09-01", "Period_dt", "2026-10-01"));
             Assert.Equal(Range(12, 6), Ids(html, "ReportGrid"));
             Assert.Contains("value=\"2026-09-01\" name=\"Period_df\"", html);
+            // Inside a user control (a naming container) the fields post under the control's UniqueID.
+            html = Body(PostBack(html, "Default.aspx", "Part$Period", "3", "Part$Period_df", "2026-08-01"));
+            Assert.Contains("value=\"2026-08-01\" name=\"Part$Period_df\"", html);
         }
 
         [Fact]
@@ -86,6 +89,8 @@ namespace BPM.WebControls.Tests
             html = Body(PostBack(html, "Default.aspx", "__EVENTTARGET", "Search", "__EVENTARGUMENT", "advsch", "Search", "", "Search__customer", "", "Search__title", "Order 2"));
             Assert.Equal(new[] { "2" }.Concat(Range(20, 9)), Ids(html, "QueryGrid"));
             Assert.Contains("<a class=\"total\">&nbsp;11&nbsp;</a>", html);
+            html = Body(PostBack(html, "Default.aspx", "__EVENTTARGET", "Part$Search", "__EVENTARGUMENT", "showadvsch", "Part$Search", "", "Part$Search__title", "Order 2"));
+            Assert.Contains("value=\"Order 2\" name=\"Part$Search__title\"", html);
         }
 
         [Fact]

@@ -38,7 +38,9 @@ namespace BPM.WebControls.Tests
         [Fact]
         public void UrlBuilderEditsTheQueryAndThePage()
         {
-            UrlBuilder url = new UrlBuilder("http://127.0.0.1/app/List.aspx?page=2&Sort=name&flag");
+            UrlBuilder url = new UrlBuilder("http://127.0.0.1/app/List.aspx?page=2&Sort=name&flag&data=YQ==");
+            Assert.Equal("YQ==", url.QueryString["data"]);
+            url.QueryString.Remove("data");
             Assert.Equal("List.aspx", url.PageName);
             Assert.Equal("2", url.QueryString["page"]);
             Assert.Equal(string.Empty, url.QueryString["flag"]);

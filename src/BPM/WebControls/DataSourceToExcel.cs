@@ -168,7 +168,7 @@ namespace BPM.WebControls
 			// A throwaway 10x10 bitmap supplies a Graphics object, used only to measure text for
 			// column widths.
 			Bitmap bitmap = new Bitmap(10, 10);
-			Font font = new Font("Tohama", 10, GraphicsUnit.Pixel);
+			Font font = new Font("Tahoma", 10, GraphicsUnit.Pixel);
 			Graphics graphics = Graphics.FromImage(bitmap);
 
 			System.ComponentModel.PropertyDescriptorCollection pdc = null;
@@ -252,11 +252,12 @@ namespace BPM.WebControls
 
 		/// <summary>
 		/// Turns a pixel width into Excel width units (1/256 of a character) with a fixed margin.
-		/// For example, 60 px gives 60*256/6+516 = 3076.
+		/// For example, 60 px gives 60*256/6+516 = 3076. The result stops at the widest column
+		/// that a sheet takes, 255 characters.
 		/// </summary>
 		private int PixelToExcel(int width)
 		{
-			return width * 256 / 6 + 516;
+			return Math.Min(width * 256 / 6 + 516, 255 * 256);
 		}
 	}
 }

@@ -318,7 +318,7 @@ namespace BPM.WebControls
         #endregion
         #region 页面生成
         /// <summary>
-        /// Builds a fresh control tree on each render. Element ids are ID plus a suffix, and
+        /// Builds a fresh control tree on each render. Element ids are UniqueID plus a suffix, and
         /// LoadPostData reads the form fields back under those same suffixes.
         /// </summary>
         protected override void Render(HtmlTextWriter writer)
@@ -331,10 +331,10 @@ namespace BPM.WebControls
             table.Rows[0].Cells.Add(new TableCell());
             DropDownList ddlPeriodPickerType = new DropDownList();
             table.Rows[0].Cells[0].Controls.Add(ddlPeriodPickerType);
-            // The type dropdown takes the control's own ID, so its posted value arrives under
+            // The type dropdown takes the control's own UniqueID, so its posted value arrives under
             // postDataKey. Its option values 0 to 3 must match the PeriodPickerType enum values,
             // because LoadPostData casts the number directly.
-            ddlPeriodPickerType.ID = ID;
+            ddlPeriodPickerType.ID = UniqueID;
             ddlPeriodPickerType.Items.Add(new ListItem(str["PeriodPickerType.Month"], "0"));
             ddlPeriodPickerType.Items.Add(new ListItem(str["PeriodPickerType.Quarter"], "1"));
             ddlPeriodPickerType.Items.Add(new ListItem(str["PeriodPickerType.Year"], "2"));
@@ -346,13 +346,13 @@ namespace BPM.WebControls
 
             TextBox txtYear = new TextBox();
             table.Rows[0].Cells[1].Controls.Add(txtYear);
-            txtYear.ID = ID + "_y";
+            txtYear.ID = UniqueID + "_y";
             txtYear.Width = 80;
             txtYear.Text = Year.ToString();
             txtYear.CssClass = "SchBox";
             DropDownList ddlQuater = new DropDownList();
             table.Rows[0].Cells[1].Controls.Add(ddlQuater);
-            ddlQuater.ID = ID + "_q";
+            ddlQuater.ID = UniqueID + "_q";
             ddlQuater.Items.Add(new ListItem(str["Quarter1"], "1"));
             ddlQuater.Items.Add(new ListItem(str["Quarter2"], "2"));
             ddlQuater.Items.Add(new ListItem(str["Quarter3"], "3"));
@@ -362,7 +362,7 @@ namespace BPM.WebControls
             ddlQuater.Items[Quarter - 1].Selected = true;
             DropDownList ddlMonth = new DropDownList();
             table.Rows[0].Cells[1].Controls.Add(ddlMonth);
-            ddlMonth.ID = ID + "_m";
+            ddlMonth.ID = UniqueID + "_m";
             ddlMonth.Items.Add(new ListItem(str["Month1"], "1"));
             ddlMonth.Items.Add(new ListItem(str["Month2"], "2"));
             ddlMonth.Items.Add(new ListItem(str["Month3"], "3"));
@@ -378,7 +378,7 @@ namespace BPM.WebControls
             ddlMonth.Items[Month - 1].Selected = true;
             TextBox txtDateFrom = new TextBox();
             table.Rows[0].Cells[1].Controls.Add(txtDateFrom);
-            txtDateFrom.ID = ID + "_df";
+            txtDateFrom.ID = UniqueID + "_df";
             txtDateFrom.Text = BeginDate.ToString("yyyy-MM-dd");
             txtDateFrom.CssClass = "SchBox";
             txtDateFrom.Width = 90;
@@ -392,7 +392,7 @@ namespace BPM.WebControls
 
             TextBox txtDateTo = new TextBox();
             table.Rows[0].Cells[1].Controls.Add(txtDateTo);
-            txtDateTo.ID = ID + "_dt";
+            txtDateTo.ID = UniqueID + "_dt";
             txtDateTo.Text = EndDate.ToString("yyyy-MM-dd");
             txtDateTo.CssClass = "SchBox";
             txtDateTo.Width = 90;
@@ -406,36 +406,36 @@ namespace BPM.WebControls
 
             Button btnSubmit = new Button();
             table.Rows[0].Cells[1].Controls.Add(btnSubmit);
-            btnSubmit.ID = ID + "_u";
+            btnSubmit.ID = UniqueID + "_u";
             btnSubmit.Text = str["Web.Controls.PeriodPicker.UpdateButton"];
             btnSubmit.CssClass = "SchBtn";
 
             // The client-side script shows only the inputs relevant to the selected type. It
             // mirrors the server-side switch below, so a change to one must be made in the other.
             string scriptPeriodPickerType = "if(this.value==0){" +
-                ID + "_y.style.display='';" +
-                ID + "_q.style.display='none';" +
-                ID + "_m.style.display='';" +
-                ID + "_df.style.display='none';" +
-                ID + "_dt.style.display='none'}";
+                txtYear.ClientID + ".style.display='';" +
+                ddlQuater.ClientID + ".style.display='none';" +
+                ddlMonth.ClientID + ".style.display='';" +
+                txtDateFrom.ClientID + ".style.display='none';" +
+                txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==1){" +
-                ID + "_y.style.display='';" +
-                ID + "_q.style.display='';" +
-                ID + "_m.style.display='none';" +
-                ID + "_df.style.display='none';" +
-                ID + "_dt.style.display='none'}";
+                txtYear.ClientID + ".style.display='';" +
+                ddlQuater.ClientID + ".style.display='';" +
+                ddlMonth.ClientID + ".style.display='none';" +
+                txtDateFrom.ClientID + ".style.display='none';" +
+                txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==2){" +
-                ID + "_y.style.display='';" +
-                ID + "_q.style.display='none';" +
-                ID + "_m.style.display='none';" +
-                ID + "_df.style.display='none';" +
-                ID + "_dt.style.display='none'}";
+                txtYear.ClientID + ".style.display='';" +
+                ddlQuater.ClientID + ".style.display='none';" +
+                ddlMonth.ClientID + ".style.display='none';" +
+                txtDateFrom.ClientID + ".style.display='none';" +
+                txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==3){" +
-                ID + "_y.style.display='none';" +
-                ID + "_q.style.display='none';" +
-                ID + "_m.style.display='none';" +
-                ID + "_df.style.display='';" +
-                ID + "_dt.style.display=''}";
+                txtYear.ClientID + ".style.display='none';" +
+                ddlQuater.ClientID + ".style.display='none';" +
+                ddlMonth.ClientID + ".style.display='none';" +
+                txtDateFrom.ClientID + ".style.display='';" +
+                txtDateTo.ClientID + ".style.display=''}";
             ddlPeriodPickerType.Attributes.Add("OnChange", scriptPeriodPickerType);
             // Sets the initial visibility to match the current type, so the page looks right
             // before any client change event fires.
@@ -468,14 +468,16 @@ namespace BPM.WebControls
         #endregion
         /// <summary>
         /// The type field must be present and numeric, because int.Parse throws otherwise. The
-        /// other fields keep their previous values when missing or unparsable.
+        /// other fields keep their previous values when missing or unparsable, and so does a year
+        /// at either end of the calendar or past it, whose dates, moved by the finance offset and
+        /// the period, would not exist.
         /// </summary>
         bool IPostBackDataHandler.LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
         {
             PeriodPickerType periodPickerType = (PeriodPickerType)int.Parse(postCollection[postDataKey]);
             PeriodPickerType = periodPickerType;
             int temp;
-            if (int.TryParse(postCollection[postDataKey + "_y"], out temp))
+            if (int.TryParse(postCollection[postDataKey + "_y"], out temp) && temp > DateTime.MinValue.Year && temp < DateTime.MaxValue.Year)
             {
                 Year = temp;
             }

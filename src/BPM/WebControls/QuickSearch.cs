@@ -125,10 +125,9 @@ namespace BPM.WebControls
                 foreach (Parameter p in parameters)
                 {
                     
-                    // Advanced mode reads ParameterUIBindType straight from TryGetItem with no
-                    // null check, so every data source parameter has to exist in QueryParameters.
+                    // A data source parameter that is not in QueryParameters gets no value.
                     QueryParameter qp = QueryParameters.TryGetItem(p.Name);
-                    if((qp.ParameterUIBindType&QueryParameterUIBindType.AdvancedSearch)==QueryParameterUIBindType.AdvancedSearch &&
+                    if(qp != null && (qp.ParameterUIBindType&QueryParameterUIBindType.AdvancedSearch)==QueryParameterUIBindType.AdvancedSearch &&
                         ps.TryGetValue(p.Name,out v))
                     {
                         p.DefaultValue=v;
@@ -176,14 +175,14 @@ namespace BPM.WebControls
                 tb.Rows[0].Cells.Add(new TableCell());
                 TextBox hidden = new TextBox();
                 tb.Rows[0].Cells[0].Controls.Add(hidden);
-                // The hidden box takes the control's own ID so the page posts a field under that
-                // key, which LoadPostData needs in order to be called.
-                hidden.ID = this.ID;
+                // The hidden box takes the control's own UniqueID so the page posts a field under
+                // that key, which LoadPostData needs in order to be called.
+                hidden.ID = this.UniqueID;
                 hidden.Style.Add(HtmlTextWriterStyle.Display, "none");
                 DropDownList list = new DropDownList();
                 tb.Rows[0].Cells[0].Controls.Add(list);
                 // The "_pn", "_sv" and "__" suffixes have to match the keys read in LoadPostData.
-                list.ID = this.ID + "_pn";
+                list.ID = this.UniqueID + "_pn";
                 foreach (QueryParameter p in QueryParameters)
                 {
                     if ((p.ParameterUIBindType & QueryParameterUIBindType.QuickSearch) == QueryParameterUIBindType.QuickSearch)
@@ -198,7 +197,7 @@ namespace BPM.WebControls
                 list.Text = QuickSerachParameterName;
                 TextBox txt = new TextBox();
                 tb.Rows[0].Cells[1].Controls.Add(txt);
-                txt.ID = this.ID + "_sv";
+                txt.ID = this.UniqueID + "_sv";
                 txt.Width=new Unit(100,UnitType.Pixel);
                 string v=string.Empty;
                 if (ps.TryGetValue(QuickSerachParameterName, out v))
@@ -208,7 +207,7 @@ namespace BPM.WebControls
                 txt.CssClass = "SchBox";
                 Button button = new Button();
                 tb.Rows[0].Cells[2].Controls.Add(button);
-                button.ID = this.ID + "_sch";
+                button.ID = this.UniqueID + "_sch";
                 button.Text = str["Search"];
                 button.CssClass = "SchBtn";
                 // Each button posts back with this control as event target and a short argument
@@ -218,7 +217,7 @@ namespace BPM.WebControls
                 button.OnClientClick = onclick;
                 Button button2 = new Button();
                 tb.Rows[0].Cells[2].Controls.Add(button2);
-                button2.ID = this.ID + "_showadvsch";
+                button2.ID = this.UniqueID + "_showadvsch";
                 button2.Text = str["AdvSearch"];
                 button2.CssClass = "SchBtn";
                 PostBackOptions options2 = GetPostBackOptions("showadvsch");
@@ -251,9 +250,9 @@ namespace BPM.WebControls
                         tr.Cells[1].Text = p.Description;
                         TextBox txt = new TextBox();
                         tr.Cells[2].Controls.Add(txt);
-                        // The field name is ID + "__" + parameter name; LoadPostData strips that
-                        // prefix to get the parameter name back.
-                        txt.ID = this.ID + "__" + p.Name;
+                        // The field name is UniqueID + "__" + parameter name; LoadPostData strips
+                        // that prefix to get the parameter name back.
+                        txt.ID = this.UniqueID + "__" + p.Name;
                         string v=string.Empty;
                         if (ps.TryGetValue(p.Name, out v))
                         {
@@ -271,7 +270,7 @@ namespace BPM.WebControls
                 tr.Cells[1].CssClass = "Left";
                 Button button = new Button();
                 tr.Cells[1].Controls.Add(button);
-                button.ID = this.ID + "_advsch";
+                button.ID = this.UniqueID + "_advsch";
                 button.Text = str["AdvSearch"];
                 button.CssClass = "SchBtn";
                 PostBackOptions options = GetPostBackOptions("advsch");
@@ -279,7 +278,7 @@ namespace BPM.WebControls
                 button.OnClientClick = onclick;
                 TextBox hidden = new TextBox();
                 tr.Cells[1].Controls.Add(hidden);
-                hidden.ID = this.ID;
+                hidden.ID = this.UniqueID;
                 hidden.Style.Add(HtmlTextWriterStyle.Display, "none");
                 tr = new TableRow();
                 tb.Rows.Add(tr);
@@ -310,7 +309,7 @@ namespace BPM.WebControls
             //回传的参数
             string eventArg = postCollection["__EVENTARGUMENT"];
             //判断回传事件是否与我有关
-            if (eventName == this.ID)
+            if (eventName == this.UniqueID)
             {
                 //根据回传参数判断具体处理方式
                 if (eventArg == "sch")
@@ -331,8 +330,8 @@ namespace BPM.WebControls
                     SearchModel = QuickSearchSearchModel.AdvancedSearch;
                 }
             }
-            // Collects every posted "ID__name" field; with ID "qs", the key "qs__title" gives
-            // parameter "title".
+            // Collects every posted "UniqueID__name" field; with UniqueID "qs", the key "qs__title"
+            // gives parameter "title".
             string prfx=postDataKey + "__";
             int prfxLength = prfx.Length;
             Dictionary<string, string> ps = Parameters;

@@ -142,9 +142,9 @@ namespace BPM.WebControls
             string[] rawQueryCollection = _queryString.Split('&');
             foreach (string keyvalue in rawQueryCollection)
             {
-                string[] keyandvalue = keyvalue.Split('=');
+                string[] keyandvalue = keyvalue.Split(new char[] { '=' }, 2);
                 // A key that appears more than once keeps its last value. Only the first "="
-                // separates key from value, so anything after a second "=" is lost.
+                // separates key from value; a later "=" stays in the value.
                 this._queryString[keyandvalue[0]] = keyandvalue.Length > 1 ? keyandvalue[1] : string.Empty;
             }
         }
