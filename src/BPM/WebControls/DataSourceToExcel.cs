@@ -182,10 +182,10 @@ namespace BPM.WebControls
 				{
 					pdc = TypeDescriptor.GetProperties(o);
 
-					HSSFRow frsthssfrow = (HSSFRow)hssfsheet.CreateRow(0);
+					HSSFRow firstRow = (HSSFRow)hssfsheet.CreateRow(0);
 					for (int i = 0; i < pdc.Count; i++)
 					{
-						HSSFCell firstCell = (HSSFCell)frsthssfrow.CreateCell(i);
+						HSSFCell firstCell = (HSSFCell)firstRow.CreateCell(i);
 						firstCell.CellStyle = firstCellStyle;
 						firstCell.SetCellValue(pdc[i].Name);
 

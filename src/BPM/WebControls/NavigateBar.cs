@@ -183,18 +183,18 @@ namespace BPM.WebControls
             }
             for (int i = 0; i < ShowPages; i++)
             {
-                int tmp = start + i;
-                if (tmp > TotalPages)
+                int page = start + i;
+                if (page > TotalPages)
                 {
                     break;
                 }
-                if (tmp == CurPage)
+                if (page == CurPage)
                 {
-                    RenderA(writer, "curpage", tmp.ToString(), null);
+                    RenderA(writer, "curpage", page.ToString(), null);
                 }
                 else
                 {
-                    RenderA(writer, "num", tmp.ToString(), GetHRef(tmp));
+                    RenderA(writer, "num", page.ToString(), GetHRef(page));
                 }
             }
             //下一页

@@ -350,16 +350,16 @@ namespace BPM.WebControls
             txtYear.Width = 80;
             txtYear.Text = Year.ToString();
             txtYear.CssClass = "SchBox";
-            DropDownList ddlQuater = new DropDownList();
-            table.Rows[0].Cells[1].Controls.Add(ddlQuater);
-            ddlQuater.ID = UniqueID + "_q";
-            ddlQuater.Items.Add(new ListItem(str["Quarter1"], "1"));
-            ddlQuater.Items.Add(new ListItem(str["Quarter2"], "2"));
-            ddlQuater.Items.Add(new ListItem(str["Quarter3"], "3"));
-            ddlQuater.Items.Add(new ListItem(str["Quarter4"], "4"));
+            DropDownList ddlQuarter = new DropDownList();
+            table.Rows[0].Cells[1].Controls.Add(ddlQuarter);
+            ddlQuarter.ID = UniqueID + "_q";
+            ddlQuarter.Items.Add(new ListItem(str["Quarter1"], "1"));
+            ddlQuarter.Items.Add(new ListItem(str["Quarter2"], "2"));
+            ddlQuarter.Items.Add(new ListItem(str["Quarter3"], "3"));
+            ddlQuarter.Items.Add(new ListItem(str["Quarter4"], "4"));
             // Quarter must be between 1 and 4, and Month below must be between 1 and 12, or the
             // item index throws.
-            ddlQuater.Items[Quarter - 1].Selected = true;
+            ddlQuarter.Items[Quarter - 1].Selected = true;
             DropDownList ddlMonth = new DropDownList();
             table.Rows[0].Cells[1].Controls.Add(ddlMonth);
             ddlMonth.ID = UniqueID + "_m";
@@ -414,25 +414,25 @@ namespace BPM.WebControls
             // mirrors the server-side switch below, so a change to one must be made in the other.
             string scriptPeriodPickerType = "if(this.value==0){" +
                 txtYear.ClientID + ".style.display='';" +
-                ddlQuater.ClientID + ".style.display='none';" +
+                ddlQuarter.ClientID + ".style.display='none';" +
                 ddlMonth.ClientID + ".style.display='';" +
                 txtDateFrom.ClientID + ".style.display='none';" +
                 txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==1){" +
                 txtYear.ClientID + ".style.display='';" +
-                ddlQuater.ClientID + ".style.display='';" +
+                ddlQuarter.ClientID + ".style.display='';" +
                 ddlMonth.ClientID + ".style.display='none';" +
                 txtDateFrom.ClientID + ".style.display='none';" +
                 txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==2){" +
                 txtYear.ClientID + ".style.display='';" +
-                ddlQuater.ClientID + ".style.display='none';" +
+                ddlQuarter.ClientID + ".style.display='none';" +
                 ddlMonth.ClientID + ".style.display='none';" +
                 txtDateFrom.ClientID + ".style.display='none';" +
                 txtDateTo.ClientID + ".style.display='none'}";
             scriptPeriodPickerType += "if(this.value==3){" +
                 txtYear.ClientID + ".style.display='none';" +
-                ddlQuater.ClientID + ".style.display='none';" +
+                ddlQuarter.ClientID + ".style.display='none';" +
                 ddlMonth.ClientID + ".style.display='none';" +
                 txtDateFrom.ClientID + ".style.display='';" +
                 txtDateTo.ClientID + ".style.display=''}";
@@ -442,7 +442,7 @@ namespace BPM.WebControls
             switch (PeriodPickerType)
             {
                 case PeriodPickerType.Month:
-                    ddlQuater.Style.Add(HtmlTextWriterStyle.Display, "none");
+                    ddlQuarter.Style.Add(HtmlTextWriterStyle.Display, "none");
                     txtDateFrom.Style.Add(HtmlTextWriterStyle.Display, "none");
                     txtDateTo.Style.Add(HtmlTextWriterStyle.Display, "none");
                     break;
@@ -452,14 +452,14 @@ namespace BPM.WebControls
                     txtDateTo.Style.Add(HtmlTextWriterStyle.Display, "none");
                     break;
                 case PeriodPickerType.Year:
-                    ddlQuater.Style.Add(HtmlTextWriterStyle.Display, "none");
+                    ddlQuarter.Style.Add(HtmlTextWriterStyle.Display, "none");
                     ddlMonth.Style.Add(HtmlTextWriterStyle.Display, "none");
                     txtDateFrom.Style.Add(HtmlTextWriterStyle.Display, "none");
                     txtDateTo.Style.Add(HtmlTextWriterStyle.Display, "none");
                     break;
                 case PeriodPickerType.Period:
                     txtYear.Style.Add(HtmlTextWriterStyle.Display, "none");
-                    ddlQuater.Style.Add(HtmlTextWriterStyle.Display, "none");
+                    ddlQuarter.Style.Add(HtmlTextWriterStyle.Display, "none");
                     ddlMonth.Style.Add(HtmlTextWriterStyle.Display, "none");
                     break;
             }

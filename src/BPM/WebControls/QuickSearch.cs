@@ -332,17 +332,17 @@ namespace BPM.WebControls
             }
             // Collects every posted "UniqueID__name" field; with UniqueID "qs", the key "qs__title"
             // gives parameter "title".
-            string prfx=postDataKey + "__";
-            int prfxLength = prfx.Length;
+            string prefix=postDataKey + "__";
+            int prefixLength = prefix.Length;
             Dictionary<string, string> ps = Parameters;
             string key;
             string value;
             foreach (string str in postCollection.Keys)
             {
                 //检索控件自定义的回传数据
-                if (null!=str && str.StartsWith(prfx))
+                if (null!=str && str.StartsWith(prefix))
                 {
-                    key = str.Substring(prfxLength);
+                    key = str.Substring(prefixLength);
                     value = postCollection[str];
                     ps[key] = value;
                 }

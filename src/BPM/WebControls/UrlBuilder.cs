@@ -33,16 +33,16 @@ namespace BPM.WebControls
         {
             get
             {
-                string tmp = this.Path;
+                string path = this.Path;
                 // With no "/" in the path, LastIndexOf returns -1 and the whole path is returned.
                 // The setter would throw in the same case.
-                return tmp.Substring(tmp.LastIndexOf("/") + 1);
+                return path.Substring(path.LastIndexOf("/") + 1);
             }
             set
             {
-                string tmp = this.Path;
-                tmp = tmp.Substring(0, tmp.LastIndexOf("/"));
-                this.Path = tmp + "/" + value;
+                string path = this.Path;
+                path = path.Substring(0, path.LastIndexOf("/"));
+                this.Path = path + "/" + value;
             }
         }
         #region 构造函数
@@ -100,7 +100,7 @@ namespace BPM.WebControls
         /// </summary>
         public new string ToString()
         {
-            GetQueryString();
+            UpdateQuery();
             return Uri.AbsoluteUri;
         }
 
@@ -127,8 +127,8 @@ namespace BPM.WebControls
         {
             // UriBuilder.Query includes a leading "?", which Substring(1) removes. Values are
             // stored as they are, without URL decoding.
-            string _queryString = this.Query;
-            if (_queryString == string.Empty || _queryString == null)
+            string query = this.Query;
+            if (query == string.Empty || query == null)
             {
                 return;
             }
@@ -138,8 +138,8 @@ namespace BPM.WebControls
             }
             this._queryString.Clear();
 
-            _queryString = _queryString.Substring(1);
-            string[] rawQueryCollection = _queryString.Split('&');
+            query = query.Substring(1);
+            string[] rawQueryCollection = query.Split('&');
             foreach (string keyvalue in rawQueryCollection)
             {
                 string[] keyandvalue = keyvalue.Split(new char[] { '=' }, 2);
@@ -152,7 +152,7 @@ namespace BPM.WebControls
         /// <summary>
         ///  根据_queryString的最新值设置Uri.Query属性
         /// </summary>
-        private void GetQueryString()
+        private void UpdateQuery()
         {
             int count = QueryString.Count;
             if (count == 0)
@@ -162,27 +162,27 @@ namespace BPM.WebControls
             }
             string[] pKeys = new string[count];
             string[] pValues = new string[count];
-            string[] pTmp = new string[count];
+            string[] pPairs = new string[count];
             _queryString.Keys.CopyTo(pKeys, 0);
             _queryString.Values.CopyTo(pValues, 0);
-            int tmpIndex = 0;
+            int pairCount = 0;
             for (int i = 0; i < count; i++)
             {
-                string tmp = pValues[i];
-                if (tmp != null)
+                string value = pValues[i];
+                if (value != null)
                 {
-                    tmp = tmp.Trim();
+                    value = value.Trim();
                 }
                 // Parameters whose value is empty or blank are left out of the rebuilt query.
-                if (string.IsNullOrEmpty(tmp))
+                if (string.IsNullOrEmpty(value))
                 {
                     continue;
                 }
-                pTmp[tmpIndex] = (pKeys[i] + "=" + tmp);
-                tmpIndex++;
+                pPairs[pairCount] = (pKeys[i] + "=" + value);
+                pairCount++;
             }
-            // Only the first tmpIndex entries of pTmp are filled, so only those are joined.
-            Query = string.Join("&", pTmp, 0, tmpIndex);
+            // Only the first pairCount entries of pPairs are filled, so only those are joined.
+            Query = string.Join("&", pPairs, 0, pairCount);
         }
     }
 }
