@@ -40,40 +40,22 @@ namespace CustomComponents
 
 		protected override void RenderContents(HtmlTextWriter writer)
 		{
-			DropItem dropItem;
-
-			foreach(DropItem item in DropItemList)
-
+			foreach(DropItem dropItem in DropItemList)
 			{
-
-				dropItem = item;
-
 				// This check is always true inside the loop, since the loop only runs when the
 				// list has items.
 				if(dropItemList != null && dropItemList.Count > 0)
-
 				{
-
-					WebColorConverter webColorConverter;
-
-					webColorConverter = new WebColorConverter();
-
+					WebColorConverter webColorConverter = new WebColorConverter();
 					writer.AddAttribute(HtmlTextWriterAttribute.Value, dropItem.Value.ToString());
-
 					// WebColorConverter gives names or "#RRGGBB" strings that CSS background-color
 					// accepts.
 					writer.AddStyleAttribute(HtmlTextWriterStyle.BackgroundColor,webColorConverter.ConvertToString(dropItem.BackColor));
-
 					writer.RenderBeginTag(HtmlTextWriterTag.Option);
-
 					writer.Write(dropItem.Text.ToString());
-
 					writer.RenderEndTag();
-
 				}
-
 			}
-
 			base.RenderContents (writer);
 
 		}

@@ -30,12 +30,7 @@ namespace CustomComponents
 				return new DropItem();
 
 			if (value is string)
-			{
-				string val = (string)value;
-				if (val.Length == 0)
-					return new DropItem();
 				return new DropItem();
-			}
 
 			return base.ConvertFrom(context, culture, value);
 		}

@@ -191,8 +191,7 @@ namespace BPM.WebControls
         {
             get
             {
-                BPMDataSourceCommandType cmdType = SelectCommandType;
-                if (cmdType == BPMDataSourceCommandType.Query)
+                if (SelectCommandType == BPMDataSourceCommandType.Query)
                 {
                     return BPMCommandType.Query;
                 }

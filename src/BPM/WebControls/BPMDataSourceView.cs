@@ -58,8 +58,7 @@ namespace BPM.WebControls
             arguments.TotalRowCount = iRecordCount;
             // fdt is still null if Load throws, but then the exception leaves the method before
             // this point.
-            DataView dv = new DataView(fdt.ToDataTable());
-            return dv;
+            return new DataView(fdt.ToDataTable());
         }
 
         public override bool CanPage

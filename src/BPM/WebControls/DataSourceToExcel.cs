@@ -189,9 +189,8 @@ namespace BPM.WebControls
 						firstCell.CellStyle = firstCellStyle;
 						firstCell.SetCellValue(pdc[i].Name);
 
-						SizeF size = graphics.MeasureString(pdc[i].Name, font);
-						Size si = size.ToSize();
-						int pixelWidth = this.PixelToExcel(si.Width);
+						Size size = graphics.MeasureString(pdc[i].Name, font).ToSize();
+						int pixelWidth = this.PixelToExcel(size.Width);
 						if (hssfsheet.GetColumnWidth(i) < pixelWidth)
 						{
 							hssfsheet.SetColumnWidth(i, pixelWidth);
@@ -213,8 +212,7 @@ namespace BPM.WebControls
 					{
 						if (v is DateTime)
 						{
-							DateTime t = (DateTime)v;
-							value = t.ToString("yyyy-MM-dd HH:mm:ss");
+							value = ((DateTime)v).ToString("yyyy-MM-dd HH:mm:ss");
 						}
 						else
 						{

@@ -46,7 +46,6 @@ namespace BPM.WebControls
                         _builder = new UrlBuilder(Page);
                     }
                     _builder.QueryString["page"] = TotalPages.ToString();
-                    _builder.ToString();
                     Page.Response.Redirect(_builder.ToString());
                 }
             }

@@ -223,9 +223,7 @@ namespace BPM.WebControls
                     { dt = dt.AddMonths((Quarter - 1) * 3); }
                     if (PeriodPickerType == PeriodPickerType.Month)
                     { dt = dt.AddMonths(Month - 1); }
-                    int day = MonthFirstDay;
-                    dt = RegularBeginDate(dt, day);
-                    return dt;
+                    return RegularBeginDate(dt, MonthFirstDay);
                 }
                 return DateFrom;
             }
@@ -277,9 +275,7 @@ namespace BPM.WebControls
                     { dt = dt.AddMonths(Quarter * 3); }
                     if (PeriodPickerType == PeriodPickerType.Month)
                     { dt = dt.AddMonths(Month); }
-                    int day = MonthFirstDay;
-                    dt = RegularEndDate(dt, day);
-                    return dt;
+                    return RegularEndDate(dt, MonthFirstDay);
                 }
                 return DateTo;
             }
@@ -474,8 +470,7 @@ namespace BPM.WebControls
         /// </summary>
         bool IPostBackDataHandler.LoadPostData(string postDataKey, System.Collections.Specialized.NameValueCollection postCollection)
         {
-            PeriodPickerType periodPickerType = (PeriodPickerType)int.Parse(postCollection[postDataKey]);
-            PeriodPickerType = periodPickerType;
+            PeriodPickerType = (PeriodPickerType)int.Parse(postCollection[postDataKey]);
             int temp;
             if (int.TryParse(postCollection[postDataKey + "_y"], out temp) && temp > DateTime.MinValue.Year && temp < DateTime.MaxValue.Year)
             {

@@ -151,7 +151,7 @@ namespace BPM.WebControls
             // Ids are passed as quoted strings and geometry as plain numbers. "return false" keeps
             // the browser from following the href.
             string format = "ProcessLink_OpenPopupWnd(this.href,'{0}','{1}',{2},{3},{4},{5});return false;";
-            string script = string.Format(format, new object[] { this.TaskID, this.ProcStepID, this.PopupWndX.ToString(), this.PopupWndY.ToString(), this.PopupWndWidth.ToString(), this.PopupWndHeight.ToString() });
+            string script = string.Format(format, this.TaskID, this.ProcStepID, this.PopupWndX.ToString(), this.PopupWndY.ToString(), this.PopupWndWidth.ToString(), this.PopupWndHeight.ToString());
             this.Attributes["onclick"] = script;
             base.AddAttributesToRender(writer);
         }

@@ -89,8 +89,7 @@ namespace BPM.WebControls
                 object v = ViewState["Parameters"];
                 if (v is string)
                 {
-                    string ps = v as string;
-                    return StringParser.ParseMapString(ps, new char[] { ';' }, new char[] { '=' });
+                    return StringParser.ParseMapString((string)v, new char[] { ';' }, new char[] { '=' });
                 }
                  
                 return new Dictionary<string, string>();
@@ -212,17 +211,13 @@ namespace BPM.WebControls
                 button.CssClass = "SchBtn";
                 // Each button posts back with this control as event target and a short argument
                 // ("sch", "showadvsch", "advsch") that LoadPostData switches on.
-                PostBackOptions options = GetPostBackOptions("sch");
-                string onclick = this.Page.ClientScript.GetPostBackEventReference(options);
-                button.OnClientClick = onclick;
+                button.OnClientClick = this.Page.ClientScript.GetPostBackEventReference(GetPostBackOptions("sch"));
                 Button button2 = new Button();
                 tb.Rows[0].Cells[2].Controls.Add(button2);
                 button2.ID = this.UniqueID + "_showadvsch";
                 button2.Text = str["AdvSearch"];
                 button2.CssClass = "SchBtn";
-                PostBackOptions options2 = GetPostBackOptions("showadvsch");
-                string onclick2 = this.Page.ClientScript.GetPostBackEventReference(options2);
-                button2.OnClientClick = onclick2;
+                button2.OnClientClick = this.Page.ClientScript.GetPostBackEventReference(GetPostBackOptions("showadvsch"));
             }
             else
             {
@@ -273,9 +268,7 @@ namespace BPM.WebControls
                 button.ID = this.UniqueID + "_advsch";
                 button.Text = str["AdvSearch"];
                 button.CssClass = "SchBtn";
-                PostBackOptions options = GetPostBackOptions("advsch");
-                string onclick = this.Page.ClientScript.GetPostBackEventReference(options);
-                button.OnClientClick = onclick;
+                button.OnClientClick = this.Page.ClientScript.GetPostBackEventReference(GetPostBackOptions("advsch"));
                 TextBox hidden = new TextBox();
                 tr.Cells[1].Controls.Add(hidden);
                 hidden.ID = this.UniqueID;
@@ -348,14 +341,12 @@ namespace BPM.WebControls
                 }
             }
             string name = postCollection[postDataKey + "_pn"];
-            string val = null;
             if (!string.IsNullOrEmpty(name))
             {
                 // The quick value is written last, so it overwrites an advanced field of the same
                 // name.
                 QuickSerachParameterName = name;
-                val = postCollection[postDataKey + "_sv"];
-                ps[name] = val;
+                ps[name] = postCollection[postDataKey + "_sv"];
             }
             Parameters = ps;
             // RaisePostDataChangedEvent does nothing, so returning true raises no event.

@@ -109,7 +109,7 @@ namespace BPM.WebControls
         protected override void AddAttributesToRender(HtmlTextWriter writer)
         {
             string format = "ReadLink_OpenPopupWnd(this.href,'{0}',{1},{2},{3},{4});return false;";
-            string script = string.Format(format, new object[] { this.TaskID, this.PopupWndX.ToString(), this.PopupWndY.ToString(), this.PopupWndWidth.ToString(), this.PopupWndHeight.ToString() });
+            string script = string.Format(format, this.TaskID, this.PopupWndX.ToString(), this.PopupWndY.ToString(), this.PopupWndWidth.ToString(), this.PopupWndHeight.ToString());
             this.Attributes["onclick"] = script;
             base.AddAttributesToRender(writer);
         }
