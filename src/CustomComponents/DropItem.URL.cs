@@ -1,5 +1,3 @@
-using System.ComponentModel;
-
 namespace CustomComponents
 {
 	public partial class DropItem
